@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using NAudio.Wave;
+using NAudio.Wave.SampleProviders;
 
 namespace voiceChanger
 {
