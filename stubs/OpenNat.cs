@@ -60,14 +60,22 @@ namespace Open.Nat
 
         public Task DeletePortMapAsync(Mapping mapping)
         {
-            Write(Read().Where(m => m.PublicPort != mapping.PublicPort || m.Protocol != mapping.Protocol));
+            Write(Others(mapping));
             return Task.FromResult(0);
         }
 
         public Task CreatePortMapAsync(Mapping mapping)
         {
-            Write(Read().Where(m => m.PublicPort != mapping.PublicPort || m.Protocol != mapping.Protocol).Concat(new[] { mapping }));
+            Write(Others(mapping).Concat(new[] { mapping }));
             return Task.FromResult(0);
+        }
+
+        /// <summary>
+        /// The forwards that a forward of mapping's public port and protocol would not replace.
+        /// </summary>
+        static IEnumerable<Mapping> Others(Mapping mapping)
+        {
+            return Read().Where(m => m.PublicPort != mapping.PublicPort || m.Protocol != mapping.Protocol);
         }
 
         static Mapping[] Read()
