@@ -66,6 +66,9 @@ namespace Open.Nat
 
         public Task CreatePortMapAsync(Mapping mapping)
         {
+            // As on a real router, a public port and protocol forwarded to another address is refused.
+            if (Read().Any(m => m.PublicPort == mapping.PublicPort && m.Protocol == mapping.Protocol && !m.PrivateIP.Equals(mapping.PrivateIP)))
+                throw new InvalidOperationException("ConflictInMappingEntry");
             Write(Others(mapping).Concat(new[] { mapping }));
             return Task.FromResult(0);
         }
