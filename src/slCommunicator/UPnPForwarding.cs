@@ -68,11 +68,11 @@ namespace slCommunicator
                     }
                     //
                     else if (map.PrivatePort == intPort                                                                                         //Our port
-                        || (map.PrivatePort == intPort || map.PrivateIP.ToString() == ipAdress_Local.ToString() && map.Description.ToLower() == NameOfMap.ToLower()))
+                        || (map.PublicPort == intPort || map.PrivateIP.ToString() == ipAdress_Local.ToString() && map.Description.ToLower() == NameOfMap.ToLower()))
                     {
-                        // A mapping on our private port that points elsewhere or uses other ports
-                        // is deleted, so a stale forward from another address cannot hold the
-                        // port.
+                        // A mapping on our private or public port that points elsewhere or uses
+                        // other ports is deleted, so a stale forward from another address cannot
+                        // hold the port.
                         Console.Write("REM");
                         await dev.DeletePortMapAsync(map);
                     }

@@ -21,7 +21,8 @@ namespace slCommunicator.Tests
             IPAddress local = Dns.GetHostAddresses(Dns.GetHostName()).LastOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork) ?? IPAddress.Loopback;
             string ours = string.Format("{0} {1} {1} 1000 {2}", local, port, "slCommunicator voice");
             string other = "Tcp 192.0.2.9 8080 8080 1000 web server";
-            File.WriteAllLines(Router, new[] { other, string.Format("Udp 198.51.100.7 {0} {0} 1000 old", port), "Tcp " + ours });
+            // Stale: our private port behind another public port, and our public port to another address and port.
+            File.WriteAllLines(Router, new[] { other, string.Format("Udp 198.51.100.7 {0} 9000 1000 old", port), string.Format("Udp 198.51.100.7 8080 {0} 1000 camera", port), "Tcp " + ours });
 
             UPnPForwarding.ConformUPnP(false);
 
