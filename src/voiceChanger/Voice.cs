@@ -15,34 +15,8 @@ namespace voiceChanger
         private NAudio.Wave.IWaveProvider outputwave;
         
         #region Events
-        private EventHandler<WaveInEventArgs> m_OutputAvailable;
-
         public bool bEnabled { get; set; }
-        public event EventHandler<WaveInEventArgs> OutputAvailable
-        {
-            add
-            {
-                EventHandler<WaveInEventArgs> prevHandler;
-                EventHandler<WaveInEventArgs> newHandler;
-                do
-                {
-                    prevHandler = this.m_OutputAvailable;
-                    newHandler = (EventHandler<WaveInEventArgs>)System.Delegate.Combine(prevHandler, value);
-                }
-                while (System.Threading.Interlocked.CompareExchange<EventHandler<WaveInEventArgs>>(ref this.m_OutputAvailable, newHandler, prevHandler) != prevHandler);
-            }
-            remove
-            {
-                EventHandler<WaveInEventArgs> prevHandler;
-                EventHandler<WaveInEventArgs> newHandler;
-                do
-                {
-                    prevHandler = this.m_OutputAvailable;
-                    newHandler = (EventHandler<WaveInEventArgs>)System.Delegate.Remove(prevHandler, value);
-                }
-                while (System.Threading.Interlocked.CompareExchange<EventHandler<WaveInEventArgs>>(ref this.m_OutputAvailable, newHandler, prevHandler) != prevHandler);
-            }
-        }
+        public event EventHandler<WaveInEventArgs> OutputAvailable;
         #endregion Events
         BufferedWaveProvider[] recorders = new BufferedWaveProvider[num];
         EffectStream[] estreams = new EffectStream[num];
@@ -78,7 +52,7 @@ namespace voiceChanger
 
         public void DataAvailable(object sender, WaveInEventArgs e)
         {
-            if (m_OutputAvailable == null)
+            if (OutputAvailable == null)
                 return;
 
             if (this.bEnabled == true)
@@ -88,10 +62,10 @@ namespace voiceChanger
 
                 byte[] data = new byte[e.BytesRecorded];
                 int readcount = OutputWaveProvider.Read(data, 0, data.Length);
-                m_OutputAvailable(sender, new WaveInEventArgs(data, readcount));
+                OutputAvailable(sender, new WaveInEventArgs(data, readcount));
             }
             else
-                m_OutputAvailable(sender, e);
+                OutputAvailable(sender, e);
         }
     }
 
