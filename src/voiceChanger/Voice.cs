@@ -7,7 +7,7 @@ namespace voiceChanger
 {
     public class LVoice
     {
-        private static int num = slCommunicator.Properties.Settings.Default.voiceChanger_mixCount;
+        private static int mixCount = slCommunicator.Properties.Settings.Default.voiceChanger_mixCount;
         private static float lowestPitch = slCommunicator.Properties.Settings.Default.voiceChanger_minPitch;
         private static float pitchIncrement = slCommunicator.Properties.Settings.Default.voiceChanger_pitchIncrement;
 
@@ -18,20 +18,20 @@ namespace voiceChanger
         public bool bEnabled { get; set; }
         public event EventHandler<WaveInEventArgs> OutputAvailable;
         #endregion Events
-        BufferedWaveProvider[] recorders = new BufferedWaveProvider[num];
-        EffectStream[] estreams = new EffectStream[num];
-        SuperPitch[] epitch = new SuperPitch[num];
+        BufferedWaveProvider[] recorders = new BufferedWaveProvider[mixCount];
+        EffectStream[] estreams = new EffectStream[mixCount];
+        SuperPitch[] epitch = new SuperPitch[mixCount];
 
         public LVoice(WaveFormat wf)
         {
             this.bEnabled = slCommunicator.Properties.Settings.Default.voiceChanger_bEnable;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < mixCount; i++)
             {
                 recorders[i] = new BufferedWaveProvider(wf);
                 recorders[i].DiscardOnBufferOverflow = true;
                 estreams[i] = new EffectStream(recorders[i].ToSampleProvider());
 
-                epitch[i] = new SuperPitch(); ;
+                epitch[i] = new SuperPitch();
                 epitch[i].Sliders[1].Value = lowestPitch + (i * pitchIncrement);
                 estreams[i].UpdateEffectChain(epitch[i]);
             }
