@@ -115,9 +115,9 @@ namespace slCommunicator
         /// </summary>
         public static void ConformUPnP(bool bAsync)
         {
-            var n = ForwardUPnP();
+            var task = ForwardUPnP();
             // With bAsync true the task is discarded, so its exceptions are never observed here.
-            if (!bAsync) n.Wait();
+            if (!bAsync) task.Wait();
         }
     }
 }
