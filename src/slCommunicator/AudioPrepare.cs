@@ -33,7 +33,7 @@ namespace slCommunicator
         {
             if (!bCrypto) return input;
             MemoryStream memoryStream = new MemoryStream();
-            ICryptoTransform aesTransform = mode == true ? AES.CreateEncryptor() : AES.CreateDecryptor();
+            ICryptoTransform aesTransform = mode ? AES.CreateEncryptor() : AES.CreateDecryptor();
             CryptoStream cryptoStream = new CryptoStream(memoryStream, aesTransform, CryptoStreamMode.Write);
             using (cryptoStream)
             {
